@@ -1,0 +1,23 @@
+namespace ValvoLio.ViewModel
+{
+    public enum SpearkerMode
+    {
+        Laptop = 0, Stand, Tablet, Tent
+    }
+
+    public enum EndpointFormFactor : uint
+    {
+        RemoteNetworkDevice = 0, //(Given by OS audio engine if not specified by driver/extension)
+        Speakers,
+        LineLevel,
+        Headphones,
+        Microphone,
+        Headset,
+        Handset,
+        UnknownDigitalPassthrough,
+        SPDIF,
+        DigitalAudioDisplayDevice,
+        UnknownFormFactor,
+        EndpointFormFactor_enum_count
+    }
+}
