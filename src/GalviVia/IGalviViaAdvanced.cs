@@ -221,4 +221,27 @@ namespace GalviVia
               out Int16 SurroundDecoderEnabled,
               out Int16 VolumeMaximizerEnabled);
     }
+
+    [ComVisible(true)]
+    [Guid("90D31B57-F3CA-4223-9DBC-26C61FF64726")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IGalviViaVisualizationEvent
+    {
+    }
+
+    [ComVisible(true)]
+    [Guid("2580F94F-262F-40F9-B33F-98752F172F12")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IGalviViaAdvanced_Spatial
+    {
+        bool IsSpatialAudioSupported();
+
+        /// <summary>
+        /// 0: no spatial sound, 1: a system spatial-sound format is on,
+        /// 2: spatial sound with its own object audio is on
+        /// </summary>
+        int GetSpatialAudioStatus();
+
+        void RegisterSpatialCallback(IGalviViaEvent_Spatial callback);
+    }
 }
