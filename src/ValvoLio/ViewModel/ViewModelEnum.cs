@@ -20,4 +20,13 @@ namespace ValvoLio.ViewModel
         UnknownFormFactor,
         EndpointFormFactor_enum_count
     }
+
+    /// <summary>
+    /// The index of an effect in SetProfileConfig's features, and its column, left to right, in
+    /// the equalizer picture.
+    /// </summary>
+    public enum FeatureFX
+    {
+        SurroundVirtualizer = 0, DialogEnhancer = 1, VolumeLeveler = 2
+    }
 }
