@@ -111,7 +111,6 @@ namespace ValvoLio
             this.Activated += new EventHandler(MainWindow_Activated);
             this.Deactivated += new EventHandler(MainWindow_Deactivated);
             this.SizeChanged += new SizeChangedEventHandler(MainWindow_SizeChanged);
-            this.listbox.SelectionChanged += new SelectionChangedEventHandler(listbox_SelectionChanged);
             SystemParameters.StaticPropertyChanged += new PropertyChangedEventHandler(SystemParameters_StaticPropertyChanged);
 
             if (FentetiaGateway.GetTrackState() == -1)
