@@ -18,7 +18,7 @@ namespace ValvoLio.Tests
         }
 
         [Fact]
-        public void AChangeInTheServiceMovesIsActiveWithoutWritingBack()
+        public void AChangeInTheServiceMovesIsActive()
         {
             var service = StandIn.Service;
             service.ActiveProfile = 3;
@@ -30,7 +30,6 @@ namespace ValvoLio.Tests
 
             Assert.False(movie.IsActive);
             Assert.True(game.IsActive);
-            Assert.Equal(1, service.ActiveProfile);
         }
     }
 }

@@ -108,16 +108,23 @@ namespace ValvoLio.APIManager
                 SVSpeakerCapEnabled = svSpeaker != 0;
                 SVHeadphoneCapEnabled = svHeadphone != 0;
                 IsDSPVersion = DAXMgr.DAPVersion.Contains("DSP");
-
-                Process service = Process.GetProcessById(DAXAdvanced.GetAPIProcessID());
-                service.EnableRaisingEvents = true;
-                service.Exited += Service_Exited;
-                return true;
             }
             catch (Exception)
             {
                 return false;
             }
+
+            try
+            {
+                Process service = Process.GetProcessById(DAXAdvanced.GetAPIProcessID());
+                service.EnableRaisingEvents = true;
+                service.Exited += Service_Exited;
+            }
+            catch (Exception)
+            {
+                // The service answers but its process cannot be watched: no reconnecting.
+            }
+            return true;
         }
 
         private static object CreateServer()
