@@ -34,9 +34,7 @@ namespace Facebook
         /// </summary>
         public Uri GetLoginUrl(object parameters)
         {
-            string query = string.Join("&", ToDictionary(parameters)
-                .Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));
-            return new Uri(DialogUrl + "?" + query);
+            return new Uri(DialogUrl + "?" + ToQuery(ToDictionary(parameters)));
         }
 
         /// <summary>
@@ -104,8 +102,7 @@ namespace Facebook
             else
             {
                 request.ContentType = "application/x-www-form-urlencoded";
-                body = Encoding.UTF8.GetBytes(string.Join("&", fields.Select(
-                    p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value)))));
+                body = Encoding.UTF8.GetBytes(ToQuery(fields));
             }
 
             using (Stream requestStream = request.GetRequestStream())
@@ -132,6 +129,12 @@ namespace Facebook
             if (fields != null)
                 return new Dictionary<string, object>(fields);
             return parameters.GetType().GetProperties().ToDictionary(p => p.Name, p => p.GetValue(parameters));
+        }
+
+        private static string ToQuery(Dictionary<string, object> fields)
+        {
+            return string.Join("&", fields.Select(
+                p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));
         }
 
         private static void Write(Stream stream, byte[] bytes)
