@@ -11,6 +11,8 @@ namespace ValvoLio.Controls
         public GEQSlider()
         {
             Orientation = Orientation.Vertical;
+            SmallChange = 16;
+            LargeChange = 48;
         }
     }
 }
