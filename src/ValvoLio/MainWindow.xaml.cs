@@ -575,8 +575,16 @@ namespace ValvoLio
                         using (WebClient client = new WebClient())
                         {
                             string file = System.IO.Path.GetTempFileName();
-                            client.DownloadFile(address, file);
-                            SetGEQvalueFromeImage(file);
+                            try
+                            {
+                                client.DownloadFile(address, file);
+                                // The picture is read and the equalizer set on the UI thread.
+                                Dispatcher.Invoke(() => SetGEQvalueFromeImage(file));
+                            }
+                            finally
+                            {
+                                System.IO.File.Delete(file);
+                            }
                         }
                     }
                     catch(Exception)

@@ -81,10 +81,12 @@ namespace ValvoLio.Helpers {
         private void GetImageParams() {
             _width = _bmp.PixelWidth;
             _height = _bmp.PixelHeight;
-            _size = _width * _height * _bmp.Format.BitsPerPixel / 8;
-            _stride = _width * _bmp.Format.BitsPerPixel / 8;
+            // Every format is read as Bgra32, so each int of _srcImg holds exactly one pixel.
+            var bgra = new FormatConvertedBitmap(_bmp, PixelFormats.Bgra32, null, 0);
+            _size = _width * _height * bgra.Format.BitsPerPixel / 8;
+            _stride = _width * bgra.Format.BitsPerPixel / 8;
             _srcImg = new int[_size];
-            _bmp.CopyPixels(_srcImg, _stride, 0);
+            bgra.CopyPixels(_srcImg, _stride, 0);
         }
 
         private void Process() {
@@ -191,7 +193,7 @@ namespace ValvoLio.Helpers {
         private int[] GetTargetColorImageToBin(int[] srcPixels, int targetClr, float delta = 3, Rect? targetRect = null) {
             int[] pixels = new int[srcPixels.Length];
 
-            int minX = 0, maxX = _width, minY = 0, maxY = _height;
+            int minX = 0, maxX = _width - 1, minY = 0, maxY = _height - 1;
             if (targetRect != null && targetRect != Rect.Empty) {
                 var rect = targetRect.Value;
                 minX = (int)rect.Left; maxX = (int)rect.Right;
