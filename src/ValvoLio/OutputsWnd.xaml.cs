@@ -33,6 +33,7 @@ namespace ValvoLio
             _apiEndpoint = FentetiaGateway.Instance.DAXEndpoint;
             FentetiaGateway.Instance.DAXEvents.DefaultEndpointChanged += DAXEvents_EndpointChanged;
 
+            FentetiaGateway.Instance.APIServiceExited -= this.Instance_APIServiceExited;
             FentetiaGateway.Instance.APIServiceExited += this.Instance_APIServiceExited;
         }
 

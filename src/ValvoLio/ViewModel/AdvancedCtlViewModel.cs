@@ -39,6 +39,11 @@ namespace ValvoLio.ViewModel
         /// </summary>
         private int refCount;
         /// <summary>
+        /// The band levels last written to or read from the service; bands that differ from it
+        /// hold slider changes whose write is still queued.
+        /// </summary>
+        private int[] _syncedGEQ;
+        /// <summary>
         /// Keeps a second demo-locked message box from opening while one is already shown.
         /// </summary>
         private bool IsMsgBoxShowing = false;
@@ -176,6 +181,8 @@ namespace ValvoLio.ViewModel
             FentetiaGateway.Instance.DAXEvents.BassEnhancerEnableChanged += DAXEvents_BassEnhancerEnableChanged;
             FentetiaGateway.Instance.DAXEvents.VolumeLevelerEnableChanged += DAXEvents_VolumeLevelerEnableChanged;
             FentetiaGateway.Instance.DAXEvents.GEQLevelsChanged += DAXEvents_GEQLevelsChanged;
+            // The gateway outlives each connection, so its exit handler is attached only once.
+            FentetiaGateway.Instance.APIServiceExited -= Instance_APIServiceExited;
             FentetiaGateway.Instance.APIServiceExited += Instance_APIServiceExited;
 
             _api2 = FentetiaGateway.Instance.DAXMgr2;
@@ -242,8 +249,16 @@ namespace ValvoLio.ViewModel
         void DAXEvents_GEQLevelsChanged(int[] obj)
         {
             // Runs the refresh on a thread-pool thread so the service's event call returns at
-            // once.
-            new Action(UpdateUIGEQFromAPI).BeginInvoke(null, null);
+            // once. It is skipped while bands hold slider changes not yet written, so older
+            // service levels cannot overwrite them before their queued write sends them.
+            new Action(() =>
+            {
+                lock (_GEQLevels)
+                {
+                    if (_syncedGEQ == null || GEQLevels.Select(t => t.Value).SequenceEqual(_syncedGEQ))
+                        UpdateUIGEQFromAPI();
+                }
+            }).BeginInvoke(null, null);
         }
 
         /// <summary>
@@ -260,6 +275,7 @@ namespace ValvoLio.ViewModel
                 {
                     GEQLevels[i].UIValue = levels[i];
                 }
+                _syncedGEQ = levels;
                 // Reset is offered only when some band is non-zero; all zeros disables it.
                 IsEnableResetGEQ = levels.Any(t => t != 0);
             }
@@ -292,6 +308,7 @@ namespace ValvoLio.ViewModel
                     arr = GEQLevels.Select(t => t.Value).ToArray();
 
                     _api.GEQLevels = arr;
+                    _syncedGEQ = arr;
                     IsEnableResetGEQ = arr.Any(t => t != 0);
                 }
             }
@@ -458,7 +475,14 @@ namespace ValvoLio.ViewModel
                 {
                     _resetCmd = new DelegateCommand(() =>
                     {
-                        _api.ResetGEQ();
+                        try
+                        {
+                            _api.ResetGEQ();
+                        }
+                        catch (Exception ex)
+                        {
+                            TryShowDemoLockedMsg(ex);
+                        }
                         UpdateUIGEQFromAPI(); 
                     });
                 }
