@@ -90,6 +90,8 @@ namespace ValvoLio.Controls {
                 {
                     ctxt.BeginFigure(Points[0], true, false);
                     ctxt.LineTo(Points[1], true, false);
+                    InvalidateMeasure();
+                    InvalidateVisual();
                     return;
                 }
 
