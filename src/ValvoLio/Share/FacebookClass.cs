@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Navigation;
 using System.Windows.Controls;
 using System.Dynamic;
+using System.Threading.Tasks;
 
 namespace ValvoLio.Share
 {
@@ -49,6 +50,7 @@ namespace ValvoLio.Share
             {
                 // 退出
                 CloseWindow();
+                return;
             }
             FacebookOAuthResult oauthResult;
             try
@@ -118,8 +120,18 @@ namespace ValvoLio.Share
                                 FileName = @"Share"
                             }.SetValue(File.ReadAllBytes(imagePath))
                         };
-                        // 分享
-                        fb.Post("me/photos", parameters);
+                        // 分享，上传在后台线程进行，界面不被卡住
+                        Task.Run(() =>
+                        {
+                            try
+                            {
+                                fb.Post("me/photos", parameters);
+                            }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show(ex.Message);
+                            }
+                        });
                     }
                 }
                 catch (Exception ex)

@@ -14,6 +14,7 @@ namespace ValvoLio.Share
             // 打开图片
             BitmapImage bitmap = new BitmapImage();
             bitmap.BeginInit();
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
             bitmap.UriSource = new Uri(imagePath,UriKind.Absolute);
             bitmap.EndInit();
             image.Source = bitmap;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
@@ -61,6 +62,21 @@ namespace ValvoLio.Share
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
             Close();
+        }
+
+        /// <summary>
+        /// Deletes the temporary pictures made for the sign-in and for the share.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            foreach (string path in new[] { _imagePath, _socialMedia.imagePath })
+            {
+                if (path != null)
+                {
+                    File.Delete(path);
+                }
+            }
+            base.OnClosed(e);
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
@@ -90,15 +91,26 @@ namespace ValvoLio.Share
 
                 if (File.Exists(imagePath))
                 {
-                    // 先上传图片，再发送带图片的推文
-                    string media = Post(UploadUrl, new Dictionary<string, string>(), new Dictionary<string, string>
+                    string mediaData = Convert.ToBase64String(File.ReadAllBytes(imagePath));
+                    // 先上传图片，再发送带图片的推文，在后台线程进行，界面不被卡住
+                    Task.Run(() =>
                     {
-                        { "media_data", Convert.ToBase64String(File.ReadAllBytes(imagePath)) }
-                    });
-                    string mediaId = Regex.Match(media, "\"media_id_string\"\\s*:\\s*\"(\\d+)\"").Groups[1].Value;
-                    Post(UpdateUrl, new Dictionary<string, string>(), new Dictionary<string, string>
-                    {
-                        { "status", PostText }, { "media_ids", mediaId }
+                        try
+                        {
+                            string media = Post(UploadUrl, new Dictionary<string, string>(), new Dictionary<string, string>
+                            {
+                                { "media_data", mediaData }
+                            });
+                            string mediaId = Regex.Match(media, "\"media_id_string\"\\s*:\\s*\"(\\d+)\"").Groups[1].Value;
+                            Post(UpdateUrl, new Dictionary<string, string>(), new Dictionary<string, string>
+                            {
+                                { "status", PostText }, { "media_ids", mediaId }
+                            });
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message);
+                        }
                     });
                 }
             }
