@@ -5,7 +5,7 @@
  * from the pointer height, and keyboard handlers move focus between the panel and the sliders with
  * wraparound. Toggle buttons get tooltips opened by hand on keyboard focus and closed by a timer,
  * by focus loss or by a mouse tooltip. The app's control resources are reloaded whenever
- * high-contrast mode switches.
+ * high-contrast mode switches while the control is loaded.
  */
 using System;
 using System.Linq;
@@ -75,7 +75,13 @@ namespace ValvoLio.Controls {
                                        FirstOrDefault(t => t.Source != null
                                                     && t.Source.OriginalString == "Styles/ControlsResources.xaml");
                 AdjustDrawResources();
-                SystemParameters.StaticPropertyChanged += SystemParameters_StaticPropertyChanged;
+                // Listens only while loaded, so the static event neither keeps a closed control
+                // alive nor lets it swap the app's resources again.
+                Loaded   += (s, e) => {
+                    SystemParameters.StaticPropertyChanged -= SystemParameters_StaticPropertyChanged;
+                    SystemParameters.StaticPropertyChanged += SystemParameters_StaticPropertyChanged;
+                };
+                Unloaded += (s, e) => SystemParameters.StaticPropertyChanged -= SystemParameters_StaticPropertyChanged;
             }
 
             // ShowDuration is in milliseconds and is cut with integer division, so 5500 becomes a
