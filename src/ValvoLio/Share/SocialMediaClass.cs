@@ -33,11 +33,11 @@ namespace ValvoLio.Share
         {
             if(webBrowser!=null)
             { 
-                DependencyObject ParentObject = VisualTreeHelper.GetParent(webBrowser as DependencyObject);
+                DependencyObject ParentObject = VisualTreeHelper.GetParent(webBrowser);
                 //找到parent为window  
                 while (!(ParentObject is Window))
                 {
-                    ParentObject = VisualTreeHelper.GetParent(ParentObject as DependencyObject);
+                    ParentObject = VisualTreeHelper.GetParent(ParentObject);
                 }
                 (ParentObject as Window).Close();
             }
@@ -48,11 +48,11 @@ namespace ValvoLio.Share
         {
             if (webBrowser != null)
             {
-                DependencyObject ParentObject = VisualTreeHelper.GetParent(webBrowser as DependencyObject);
+                DependencyObject ParentObject = VisualTreeHelper.GetParent(webBrowser);
                 //找到parent为window  
                 while (!(ParentObject is Window))
                 {
-                    ParentObject = VisualTreeHelper.GetParent(ParentObject as DependencyObject);
+                    ParentObject = VisualTreeHelper.GetParent(ParentObject);
                 }
                 ShareProfileWindow shareWindow = ParentObject as ShareProfileWindow;
                 shareWindow.Visibility = Visibility.Visible;
