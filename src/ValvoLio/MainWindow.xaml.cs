@@ -597,8 +597,8 @@ namespace ValvoLio
 
         private void SetGEQvalueFromeImage(string file)
         {
-            int[] GEQvalue = new int[20];
-            int[] amp = new int[3];
+            int[] GEQvalue;
+            int[] amp;
 
             if (ImageProcess.GetProfileConfig(file, out GEQvalue, out amp) && GEQvalue.Length == 20 && amp.Length == 3)
             {

@@ -221,8 +221,6 @@ namespace ValvoLio.Controls {
 
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            Slider senderSlider = (Slider) sender;
-
             // Values set before the control loads are skipped; the first layout reaches the curve
             // through Grid_SizeChanged.
             if (IsLoaded)

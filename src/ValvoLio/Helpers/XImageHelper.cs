@@ -319,8 +319,7 @@ namespace ValvoLio.Helpers {
             var bytes2 = BitConverter.GetBytes(p2);
 
             double sum = Math.Pow(bytes1[0] - bytes2[0], 2) + Math.Pow(bytes1[1] - bytes2[1], 2) + Math.Pow(bytes1[2] - bytes2[2], 2);
-            int result = (int)(sum / 0x2d5);
-            return result;
+            return (int)(sum / 725);
         }
 
         public static int GetPixelHDiff(int p1, int p2) {
@@ -330,8 +329,7 @@ namespace ValvoLio.Helpers {
             int v1 = (bytes1[0] + bytes1[1] + bytes1[2]) / 3;
             int v2 = (bytes2[0] + bytes2[1] + bytes2[2]) / 3;
 
-            double tmp = v2 - v1;
-            return (int)tmp;
+            return v2 - v1;
         }
 
         public static bool IsClrEqual(int p1, int p2, float delta = 3) {
@@ -339,8 +337,7 @@ namespace ValvoLio.Helpers {
         }
 
         public static int GetRandomColor() {
-            int color = System.Drawing.Color.FromArgb(RDHelp.GetRD(10, 240), RDHelp.GetRD(10, 240), RDHelp.GetRD(10, 240)).ToArgb();
-            return color;
+            return System.Drawing.Color.FromArgb(RDHelp.GetRD(10, 240), RDHelp.GetRD(10, 240), RDHelp.GetRD(10, 240)).ToArgb();
         }
     }
 
