@@ -111,9 +111,9 @@ namespace ValvoLio
 
         private void endpointItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Grid itemBorder = (Grid)sender;
+            Grid itemGrid = (Grid)sender;
 
-            var listBoxItem = itemBorder.TemplatedParent as ListBoxItem;
+            var listBoxItem = itemGrid.TemplatedParent as ListBoxItem;
             if (listBoxItem == null) return;
 
             listBoxItem.IsSelected = true;
